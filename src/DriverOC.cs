@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+
+using System.ServiceProcess;
+using System.Diagnostics;
+
+using Intel.Overclocking.SDK.Tuning;
+using Intel.Overclocking.SDK.Monitoring;
+
+namespace CMStatus
+{
+    class Program
+    {
+
+        static EventLog outlog = new EventLog();
+
+        static TuningInfo tuningInfo;
+        private static List<ClientTuningControl> TuningControls { get; set; }
+
+        static void Main(string[] args)
+        {
+            
+
+            bool flag = false;
+            outlog.Source = "PowerBIOSServer_Out";
+            outlog.Log = "OutLog";
+
+            // Loops until the service reports Running; the check runs only once it does, and only
+            // once in total.
+            while (!flag) {
+                // ServiceController caches Status per instance, so a new one each pass reads the
+                // current state.
+                ServiceController sc = new ServiceController();
+                sc.ServiceName = "XTU3SERVICE";              
+
+                // Start is only called from Stopped; pending or other states just loop again.
+                if (sc.Status == ServiceControllerStatus.Stopped)
+                {                   
+                    sc.Start();
+                }
+                else if (sc.Status == ServiceControllerStatus.Running)
+                {
+                    flag = true;
+                    GetCPUMemoryOC_status();
+                }
+            }
+        }
+      
+
+      
+
+        private static void GetCPUMemoryOC_status() {
+            bool cpu_oc = false;
+            bool memory_oc = false;
+
+            tuningInfo = new TuningInfo();
+            TuningControls = tuningInfo.GetAvailableControls();
+            // Only enabled controls are listed, so a missing or disabled control leaves its flag
+            // false.
+            if (TuningControls.Find(x => x.Id == 29) != null)
+            {
+                decimal defvalue = TuningControls.Find(x => x.Id == 29).DefaultValue;
+                decimal activevalue = TuningControls.Find(x => x.Id == 29).ActiveValue;
+                decimal value1 = defvalue;
+                decimal value2 = activevalue;
+                // Active equal to or below default counts as not overclocked.
+                if (value2 > value1)
+                {
+                    cpu_oc = true;
+                }
+                else
+                {
+                    cpu_oc = false;
+                }
+            }
+           
+            if (TuningControls.Find(x => x.Id == 64) != null)
+            {
+                decimal activevalue = TuningControls.Find(x => x.Id == 64).ActiveValue;
+                string test = activevalue.ToString();
+                // An active value printing as "0" means no memory overclock; any other value
+                // counts as overclocked.
+                if (test == "0")
+                {
+                    memory_oc = false;
+                }
+                else {
+                    memory_oc = true;
+                }
+            }           
+
+            // Nothing is logged when neither shows overclocking.
+            if (cpu_oc || memory_oc)
+            {
+                outlog.WriteEntry("Arg666^" + 3);
+                
+            }
+     
+        }
+
+    }
+
+    public class TuningInfo
+    {
+        private ITuningLibrary tuning;
+
+
+        public TuningInfo()
+        {
+
+            // Initialize runs here so every TuningInfo is ready before controls are read.
+            this.tuning = TuningLibrary.Instance;
+            tuning.Initialize();
+        }
+
+        public List<ClientTuningControl> GetAvailableControls()
+        {
+            if (tuning != null)
+            {
+                var tunables = tuning.GetAvailableControls();
+                var result = new List<ClientTuningControl>();
+                foreach (ClientTuningControl control in tunables)
+                {
+                    if (control.Enabled)
+                    {
+                        // Only add controls that are currently reporting they are enabled.
+                        result.Add(control);
+                    }
+                }
+
+                return result;
+            }
+
+            return null;
+        }
+
+        public ClientTuningControl GetClientTuningControl(uint controlId)
+        {
+            if (tuning != null)
+            {
+                return tuning.GetControl(controlId);
+            }
+            return null;
+        }
+
+
+        public bool Tune(uint id, decimal value, out bool rebootRequired)
+        {
+            bool result = tuning.Tune(id, value, out rebootRequired);
+            return result;
+        }
+
+    }
+}
