@@ -4,7 +4,6 @@ using System.ServiceProcess;
 using System.Diagnostics;
 
 using Intel.Overclocking.SDK.Tuning;
-using Intel.Overclocking.SDK.Monitoring;
 
 namespace CMStatus
 {
