@@ -41,6 +41,7 @@ namespace CMStatus
                     flag = true;
                     GetCPUMemoryOC_status();
                 }
+                sc.Dispose();
             }
         }
       

@@ -6,7 +6,7 @@ namespace System.ServiceProcess
 {
     public enum ServiceControllerStatus { Stopped = 1, Running = 4 }
 
-    public class ServiceController
+    public class ServiceController : ComponentModel.Component
     {
         public string ServiceName { get; set; }
 
