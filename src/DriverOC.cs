@@ -60,10 +60,8 @@ namespace CMStatus
             {
                 decimal defvalue = TuningControls.Find(x => x.Id == 29).DefaultValue;
                 decimal activevalue = TuningControls.Find(x => x.Id == 29).ActiveValue;
-                decimal value1 = defvalue;
-                decimal value2 = activevalue;
                 // Active equal to or below default counts as not overclocked.
-                if (value2 > value1)
+                if (activevalue > defvalue)
                 {
                     cpu_oc = true;
                 }
@@ -76,10 +74,9 @@ namespace CMStatus
             if (TuningControls.Find(x => x.Id == 64) != null)
             {
                 decimal activevalue = TuningControls.Find(x => x.Id == 64).ActiveValue;
-                string test = activevalue.ToString();
                 // An active value printing as "0" means no memory overclock; any other value
                 // counts as overclocked.
-                if (test == "0")
+                if (activevalue.ToString() == "0")
                 {
                     memory_oc = false;
                 }
@@ -145,8 +142,7 @@ namespace CMStatus
 
         public bool Tune(uint id, decimal value, out bool rebootRequired)
         {
-            bool result = tuning.Tune(id, value, out rebootRequired);
-            return result;
+            return tuning.Tune(id, value, out rebootRequired);
         }
 
     }
