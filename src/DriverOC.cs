@@ -19,13 +19,13 @@ namespace CMStatus
         {
             
 
-            bool flag = false;
+            bool serviceRunning = false;
             outlog.Source = "PowerBIOSServer_Out";
             outlog.Log = "OutLog";
 
             // Loops until the service reports Running; the check runs only once it does, and only
             // once in total.
-            while (!flag) {
+            while (!serviceRunning) {
                 // ServiceController caches Status per instance, so a new one each pass reads the
                 // current state.
                 ServiceController sc = new ServiceController();
@@ -38,7 +38,7 @@ namespace CMStatus
                 }
                 else if (sc.Status == ServiceControllerStatus.Running)
                 {
-                    flag = true;
+                    serviceRunning = true;
                     GetCPUMemoryOC_status();
                 }
                 sc.Dispose();
